@@ -55,7 +55,7 @@ public static class Commands
                 break;
             case "click":
                 GameObject obj = GameObject.Find(parts[1]);
-                UIButton button = obj != null ? obj.GetComponent<UIButton>() : null;
+                UIButton button = obj != null ? obj.GetComponent<UIButton>() : byText(parts[1]);
                 if (button == null)
                 {
                     return "no button " + parts[1] + " on screen\n";
@@ -79,6 +79,24 @@ public static class Commands
         return string.Empty;
     }
 
+    /// <summary>
+    /// A shown button whose own text, or a text right under it, reads so (the level numbers).
+    /// </summary>
+    static UIButton byText(string text)
+    {
+        foreach (UIButton button in Scenes.Root.GetComponentsInChildren<UIButton>())
+        {
+            foreach (SpriteText label in button.GetComponentsInChildren<SpriteText>())
+            {
+                if (label.Text == text && (label.transform == button.transform || label.transform.parent == button.transform))
+                {
+                    return button;
+                }
+            }
+        }
+        return null;
+    }
+
     static void hold(string keys, float seconds)
     {
         KeyCode[] codes = keys.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
@@ -96,7 +114,8 @@ public static class Commands
     }
 
     /// <summary>
-    /// The panels now shown and the texts in them, in the order of the scene.
+    /// The panels now shown and the texts in them, in the order of the scene (the GUI's screen
+    /// spans y -5.5 to 5.5).
     /// </summary>
     public static string Describe()
     {
@@ -114,10 +133,24 @@ public static class Commands
         {
             return;
         }
+        // What a scrolled list holds out of view (above or below the screen) is not shown.
+        if (Mathf.Abs(t.position.y) > 5.5f)
+        {
+            foreach (Transform child in t)
+            {
+                print(child, w, depth);
+            }
+            return;
+        }
         if (t.GetComponent<UIPanel>() != null)
         {
             w.WriteLine(new string(' ', depth * 2) + "[" + t.name + "]");
             depth++;
+        }
+        PackedSprite bar = t.GetComponent<PackedSprite>();
+        if (bar != null && bar.width > 0)
+        {
+            w.WriteLine(new string(' ', depth * 2) + t.name + ": " + new string('#', Mathf.RoundToInt(bar.width * 5)));
         }
         SpriteText text = t.GetComponent<SpriteText>();
         if (text != null && !string.IsNullOrEmpty(text.Text))

@@ -66,15 +66,10 @@ public static class Scenes
         {
             explosions[i] = Obj("Explosion" + i, prefabs);
         }
-        GameObject[] built = new GameObject[4];
-        for (int i = 0; i < built.Length; i++)
-        {
-            built[i] = ChopperPrefab(prefabs, i, explosions);
-        }
         manager.chopperPrefabs = new GameObject[CHOPPERS];
         for (int i = 0; i < CHOPPERS; i++)
         {
-            manager.chopperPrefabs[i] = built[Array.IndexOf(RMB_CHOPPERS, i) >= 0 ? 3 : i % 3];
+            manager.chopperPrefabs[i] = ChopperPrefab(prefabs, i, explosions);
         }
         manager.levels = new GameObject[LEVELS];
         for (int i = 0; i < LEVELS; i++)
@@ -260,6 +255,7 @@ public static class Scenes
             TwoStateImage star = Obj("Star" + i, level.unlockedObject.transform).AddComponent<TwoStateImage>();
             star.enabledObject = Label("Lit", star.transform, "*").gameObject;
             star.enabledObject.AddComponent<UIPanel>();
+            star.enabledObject.SetActive(false);
             star.disabledObject = Label("Unlit", star.transform, ".").gameObject;
             level.stars[i] = star;
         }
@@ -287,7 +283,6 @@ public static class Scenes
         for (int i = 0; i < CHOPPERS; i++)
         {
             GameObject circleObj = Obj("Circle" + i, content, (i % 2) * 2 - 1, -1.5f * (i / 2));
-            circleObj.AddComponent<UIPanel>();
             ChopperCircle circle = circleObj.AddComponent<ChopperCircle>();
             circle.chopperIndex = i;
             circle.chopperObj = Obj("Model", circleObj.transform, 0, 0.3f);
@@ -479,15 +474,15 @@ public static class Scenes
 
     static GameObject ChopperPrefab(Transform parent, int n, GameObject[] explosions)
     {
-        string[] names = { "SPARROW", "HORNET", "PELICAN", "THUNDER" };
         GameObject obj = Obj("Chopper" + n, parent);
         Chopper chopper = obj.AddComponent<Chopper>();
         obj.AddComponent<AudioSource>();
         obj.AddComponent<Rigidbody2D>();
-        chopper.chopperName = names[n];
-        chopper.price = new int[] { 0, 200, 400, 0 }[n];
-        chopper.lives = n == 2 ? 2 : 1;
-        chopper.initialSpeed = 1f + 0.1f * n;
+        chopper.chopperName = "CHOPPER " + n;
+        chopper.price = Array.IndexOf(RMB_CHOPPERS, n) >= 0 ? 0 : 100 * n;
+        chopper.lives = n % 3 == 2 ? 2 : 1;
+        chopper.initialSpeed = 1f + 0.02f * n;
+        chopper.speedChangeDelta = 1f + 0.03f * n;
         chopper.chopperClip = Clip("engine");
         chopper.boostClip = Clip("boost");
         chopper.lightClip = Clip("light");
@@ -551,12 +546,12 @@ public static class Scenes
     {
         Transform t = level.transform;
         level.music = Clip("levelMusic");
-        GameObject bottom = Obj("CameraBottom", t, 0, -5.5f);
+        GameObject bottom = Obj("CameraBottom", t, 0, -6.5f);
         GameObject remove = Obj("RemovePoint", t, 0, -9f);
         level.movingCameraObjects = new MovingInsideCameraObject[] { bottom.AddComponent<MovingInsideCameraObject>(), remove.AddComponent<MovingInsideCameraObject>() };
         level.cameraBottomPoint = bottom.transform;
         level.removeMountainPosition = remove.transform;
-        GameObject water = Box("Water", t, 0, -7f, 30, 4, GameEngine.WATER_LAYER);
+        GameObject water = Box("Water", t, 0, -7f, 30, 2, GameEngine.WATER_LAYER);
         level.water = water.AddComponent<MovingWater>();
         level.water.initialSpeed = waterSpeed;
         GameObject death = Box("DeathArea", t, 0, -12f, 30, 2, 0);
@@ -592,9 +587,9 @@ public static class Scenes
 
     static DynamicMountain Mountain<T>(Transform parent, string name, Victim victim) where T : DynamicMountain
     {
-        GameObject obj = Box(name, parent, 0, 0, 1.2f, 0.6f, GameEngine.OBSTACLE_LAYER);
+        GameObject obj = Box(name, parent, 0, 0, 0.6f, 0.4f, GameEngine.OBSTACLE_LAYER);
         DynamicMountain mountain = obj.AddComponent<T>();
-        mountain.victimSpawnPoint = Obj("VictimSpawn", obj.transform, 0, 0.75f).transform;
+        mountain.victimSpawnPoint = Obj("VictimSpawn", obj.transform, 0, 1.4f).transform;
         mountain.victimPrefab = victim;
         return mountain;
     }
@@ -623,8 +618,8 @@ public static class Scenes
         {
             MountainSpawner spawner = Obj("Spawner" + side, obj.transform).AddComponent<MountainSpawner>();
             float sign = side == 0 ? -1 : 1;
-            spawner.leftLoc = Obj("Left", spawner.transform, sign * (side == 0 ? 2.1f : 0.9f), 0).transform;
-            spawner.rightLoc = Obj("Right", spawner.transform, sign * (side == 0 ? 0.9f : 2.1f), 0).transform;
+            spawner.leftLoc = Obj("Left", spawner.transform, sign * (side == 0 ? 2.2f : 1.2f), 0).transform;
+            spawner.rightLoc = Obj("Right", spawner.transform, sign * (side == 0 ? 1.2f : 2.2f), 0).transform;
             level.mountainSpawners[side] = spawner;
         }
         level.mountainsPrefabs = new DynamicMountain[3];
@@ -649,12 +644,16 @@ public static class Scenes
         path.resetPosWhenLoop = true;
         PlaneSpecialEmiter planes = Obj("Planes", obj.transform).AddComponent<PlaneSpecialEmiter>();
         planes.planeSpawner = planeSlot;
+        planes.emitEveryPoints = 4;
+        planes.minPoints = 4;
 
         GameObject rocket = Box("Rocket", prefabs, 0, 0, 0.8f, 0.25f, GameEngine.OBSTACLE_LAYER);
         RocketSpawner rockets = Obj("Rockets", obj.transform).AddComponent<RocketSpawner>();
         rockets.spawner = Obj("RocketLauncher", rockets.transform).AddComponent<DynamicSpawner>();
         rockets.spawner.itemPrefab = rocket;
         rockets.spawner.spawnPoints = new Transform[] { Obj("RocketStart", rockets.spawner.transform, -4, 2).transform };
+        rockets.rocketMountainsNumber = 6;
+        rockets.mountainsToBorderNumber = 2;
         level.specialsEmitters = new SpecialObstacleEmiter[] { rockets, planes };
 
         DecorationsGenerator clouds = Obj("Clouds", obj.transform, 0, -5).AddComponent<DecorationsGenerator>();
@@ -662,6 +661,7 @@ public static class Scenes
         clouds.width = 4;
         level.decorationGenerators = new DecorationsGenerator[] { clouds };
         LevelCommon(level, 0.2f);
+        level.movingCameraObjects = new List<MovingInsideCameraObject>(level.movingCameraObjects) { rockets.spawner.gameObject.AddComponent<MovingInsideCameraObject>() }.ToArray();
         return obj;
     }
 

@@ -81,7 +81,7 @@ public class EndlessChopperLevel : ChopperLevel {
 
 	public override int getMoneyForStars(int stars) {
 		//f(x) = x + (x/10) * sqrt(x/10) *10
-		float val = stars / 10;
+		float val = stars / 10f;
 		return stars + (int)(val * Mathf.Sqrt(val) * 10);
 	}
 

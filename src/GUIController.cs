@@ -114,8 +114,12 @@ public class GUIController : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// The menu takes input again, which a panel's closing animation may have blocked.
+    /// </summary>
     public void showMainMenu() {
         showPanel(mainMenuPanel);
+        GameManager.instance.EnableInput();
     }
 
     public void showMainGetMoreCash(bool flag) {
