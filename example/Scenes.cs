@@ -117,7 +117,8 @@ public static class Scenes
         // main menu
         gui.mainMenuPanel = Panel("MainMenu", g, false);
         Transform menu = gui.mainMenuPanel.transform;
-        engine.mainMenuChopper = Obj("MenuChopper", menu, 0, -1).transform;
+        // Beside the levels, so the menu chopper, made while a level is still torn down, touches none of it.
+        engine.mainMenuChopper = Obj("MenuChopper", menu, 20, -1).transform;
         engine.tapToPlay = Label("TapToPlay", menu, "TAP TO PLAY").gameObject;
         Button("Tap", menu, engine, "handleMainMenuTap");
         money.Add(Label("Money", menu, "0"));

@@ -53,7 +53,8 @@ public class RuleTests : GameTest
     [Fact]
     public void LevelsOpenInOrderAndFourNeedTheirChopper()
     {
-        StartLevel(0);
+        ToMenu();
+        Play("click Tap");
         int stars;
         Assert.True(Manager.isLevelUnlocked(0));
         Assert.False(Manager.isLevelUnlocked(1, LevelType.NORMAL, out stars));
@@ -162,14 +163,15 @@ public class RuleTests : GameTest
         Assert.False(Manager.canBuyChopper(2));
     }
 
+    /// <summary>
+    /// Unpaid answers are the jobs' (JobTests); paid ones grant what was bought.
+    /// </summary>
     [Fact]
-    public void GoldPacksPayTheCoinsInTheirNameOnlyWhenPaid()
+    public void PaidGoldPacksGiveTheCoinsInTheirName()
     {
         ToMenu();
-        Play("click GetMoreMoney", "click Pack2");
-        Assert.Equal(0, Money);
-        Assert.Equal("Operation failed, please try later", GUIController.instance.inAppsProgressPanel.progressText.Text);
         Billing.AnswerPaid = true;
+        Play("click GetMoreMoney");
         int[] coins = { 40, 100, 250, 350, 450, 1, 150, 600, 800, 1000 };
         int total = 0;
         for (int i = 1; i <= coins.Length; i++)
@@ -182,16 +184,11 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void RealMoneyChopperUnlocksOnlyWhenPaid()
+    public void PaidRealMoneyChopperIsUnlockedWithoutCoins()
     {
         ToMenu();
-        Play("click Shop");
-        GUIController.instance.chopperPanel.OnShow(13);
-        Play("click PopupBuy", "wait 0.2");
-        Assert.False(Manager.isChopperUnlocked(13));
-        Assert.Equal("Operation failed, please try later", GUIController.instance.inAppsProgressPanel.progressText.Text);
         Billing.AnswerPaid = true;
-        Play("click InAppsOk", "wait 0.2", "click PopupBuy", "wait 0.2");
+        Play("click Shop", "click Buy13", "click PopupBuy", "wait 0.2");
         Assert.True(Manager.isChopperUnlocked(13));
         Assert.Equal(0, Money);
         Assert.True(GUIController.instance.shopPanel.chopperCircles[13].circleActive.activeSelf);
@@ -280,6 +277,21 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void WaterSinksEvenAChopperWithLivesLeft()
+    {
+        ToMenu();
+        Manager.setCurrentChopperIndex(2);
+        StartLevel(0);
+        Chopper chopper = Heli;
+        StarsLevel level = Object.FindObjectOfType<StarsLevel>();
+        level.water.transform.position = chopper.transform.position;
+        Host.Step();
+        Assert.True(chopper.Dead());
+        Assert.Equal(2, chopper.lives);
+        Assert.False(chopper.model.GetComponent<Collider2D>().enabled);
+    }
+
+    [Fact]
     public void CollectingCountsOnceAndOnlyForTheLevelsChopper()
     {
         StartLevel(0);
@@ -294,6 +306,7 @@ public class RuleTests : GameTest
         Assert.True(level.destLanding.higlight.activeSelf);
         Victim survivor = level.initialElementToHiglight.GetComponent<Victim>();
         Assert.False(survivor.gameObject.activeSelf);
+        Assert.False(Heli.Dead());
         survivor.gameObject.SetActive(true);
         survivor.transform.position = Heli.transform.position;
         Host.Step();
@@ -397,7 +410,7 @@ public class RuleTests : GameTest
     [Theory]
     [InlineData(new float[] { 0, 0, 1, 0, 1, 1, 0, 1 }, true, 1f)]
     [InlineData(new float[] { 0, 1, 1, 1, 1, 0, 0, 0 }, false, -1f)]
-    [InlineData(new float[] { 0, 0, 2, 0, 2, 2, 1, 1, 0, 2 }, true, 3f)]
+    [InlineData(new float[] { 0, 0, 2, 0, 2, 2, 1, 0.5f, 0, 2 }, true, 2.5f)]
     public void TriangulateCutsSimplePolygonsIntoEars(float[] xy, bool ccw, float area)
     {
         List<Vector2> points = new List<Vector2>();

@@ -8,21 +8,18 @@ namespace CodeStage.AntiCheat.ObscuredTypes {
 		public int value;
 		public static implicit operator ObscuredInt(int v) { return new ObscuredInt { value = v }; }
 		public static implicit operator int(ObscuredInt o) { return o.value; }
-		public override string ToString() { return value.ToString(); }
 	}
 
 	public struct ObscuredFloat {
 		public float value;
 		public static implicit operator ObscuredFloat(float v) { return new ObscuredFloat { value = v }; }
 		public static implicit operator float(ObscuredFloat o) { return o.value; }
-		public override string ToString() { return value.ToString(); }
 	}
 
 	public struct ObscuredBool {
 		public bool value;
 		public static implicit operator ObscuredBool(bool v) { return new ObscuredBool { value = v }; }
 		public static implicit operator bool(ObscuredBool o) { return o.value; }
-		public override string ToString() { return value.ToString(); }
 	}
 
 	[Serializable]
@@ -30,13 +27,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes {
 		public string value;
 		public static implicit operator ObscuredString(string v) { return new ObscuredString { value = v }; }
 		public static implicit operator string(ObscuredString o) { return o.value; }
-		public override string ToString() { return value; }
 	}
 }
 
 namespace CodeStage.AntiCheat.Detectors {
 	public static class ObscuredCheatingDetector {
-		public static Action callback;
+		static Action callback;
 		public static void StartDetection(Action cheatingDetected) { callback = cheatingDetected; }
 	}
 }

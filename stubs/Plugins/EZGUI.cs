@@ -39,7 +39,7 @@ public class PackedSprite : MonoBehaviour {
 }
 
 public class UIButton : MonoBehaviour, IUIObject {
-	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
+	public enum CONTROL_STATE { NORMAL, DISABLED }
 
 	public CONTROL_STATE controlState;
 	public MonoBehaviour scriptWithMethodToInvoke;

@@ -7,16 +7,10 @@ using System.Text;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { Android = 11 }
 
 	public static class Application {
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static int targetFrameRate = 30;
-		public static int loadedLevel { get { return Runtime.loadedLevel; } }
-		public static string loadedLevelName { get { return Runtime.loadedLevelName; } }
-		public static void LoadLevel(int index) { Runtime.RequestLoad(index); }
-		public static void LoadLevel(string name) { LoadLevelAsync(name); }
 		public static AsyncOperation LoadLevelAsync(int index) { return Runtime.RequestLoad(index); }
 		public static AsyncOperation LoadLevelAsync(string name) {
 			int i = Runtime.SceneIndex(name);
@@ -25,7 +19,6 @@ namespace UnityEngine {
 			return new AsyncOperation();
 		}
 		public static void OpenURL(string url) { Host.Print("OpenURL: " + url); }
-		public static void Quit() { Host.Quit = true; }
 	}
 
 	public static class Screen {
@@ -34,19 +27,15 @@ namespace UnityEngine {
 	}
 
 	// The Android side of the app: "Pay" is the payment activity, which answers unpaid; "JavaExit" ends the app.
-	public class AndroidJavaObject : IDisposable {
+	public class AndroidJavaClass : IDisposable {
 		readonly string className;
-		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		public AndroidJavaClass(string className) { this.className = className; }
 		public void CallStatic(string methodName, params object[] args) {
 			if (methodName == "Pay") Host.Print("Payment for code " + string.Join(", ", args) + " was not made");
 			else if (methodName == "JavaExit") Host.Quit = true;
 			else Host.Print("Android " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
 		}
-		public void Call(string methodName, params object[] args) { Host.Print("Android " + className + "." + methodName + "(" + string.Join(", ", args) + ")"); }
 		public void Dispose() { }
-	}
-	public class AndroidJavaClass : AndroidJavaObject {
-		public AndroidJavaClass(string className) : base(className) { }
 	}
 
 	// Kept in memory and in one plain text file (Host.PrefsPath): one "type<TAB>key<TAB>value" line per key.
@@ -82,18 +71,10 @@ namespace UnityEngine {
 		}
 		static void Set(string key, char type, string value) { All[key] = new KeyValuePair<char, string>(type, value); Save(); }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
 		public static void SetInt(string key, int value) { Set(key, 'i', value.ToString(CultureInfo.InvariantCulture)); }
-		public static float GetFloat(string key) { return GetFloat(key, 0); }
 		public static float GetFloat(string key, float defaultValue) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
 		public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture)); }
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { return Get(key, 's') ?? defaultValue; }
-		public static void SetString(string key, string value) { Set(key, 's', value); }
-		public static bool HasKey(string key) { return All.ContainsKey(key); }
-		public static void DeleteKey(string key) { All.Remove(key); Save(); }
-		public static void DeleteAll() { All.Clear(); Save(); }
 		public static void Save() {
 			StringBuilder b = new StringBuilder();
 			foreach (KeyValuePair<string, KeyValuePair<char, string>> p in All)
@@ -106,10 +87,6 @@ namespace UnityEngine {
 	// Unity's front to Game Center / Play Games: here nobody is ever signed in.
 	public static class Social {
 		sealed class LocalUser : ILocalUser {
-			public string userName { get { return ""; } }
-			public string id { get { return "0"; } }
-			public bool authenticated { get { return false; } }
-			public bool underage { get { return false; } }
 			public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
 		}
 		static readonly ILocalUser user = new LocalUser();
@@ -129,32 +106,15 @@ namespace UnityEngine {
 	public static class Debug {
 		static string Text(object m) { return m == null ? "Null" : m.ToString(); }
 		public static void Log(object message) { Host.Print(Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Host.Print("Warning: " + Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogError(object message) { Host.Print("Error: " + Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception exception) { Runtime.Error(exception); }
 	}
 
 	public struct LayerMask {
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, null, null, "victimTrigger" };
-		public int value;
-		public static implicit operator int(LayerMask m) { return m.value; }
-		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-		public static int NameToLayer(string layerName) { return layerName == null ? -1 : Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] ?? "" : ""; }
+		public static int NameToLayer(string layerName) { return layerName == "UI" ? 5 : layerName == "victimTrigger" ? 10 : -1; }
 	}
 }
 
 namespace UnityEngine.SocialPlatforms {
-	public interface IUserProfile {
-		string userName { get; }
-		string id { get; }
-	}
-	public interface ILocalUser : IUserProfile {
+	public interface ILocalUser {
 		void Authenticate(Action<bool> callback);
-		bool authenticated { get; }
-		bool underage { get; }
 	}
 }

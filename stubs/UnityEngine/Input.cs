@@ -3,12 +3,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Delete = 127,
+		Return = 13, Escape = 27, Space = 32,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306,
-		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
+		Mouse0 = 323,
 	}
 
 	public static class Input {
@@ -22,10 +21,7 @@ namespace UnityEngine {
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
 		public static Vector3 mousePosition { get { return mouse; } }
-		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
 
 		internal static void Queue(KeyCode key, bool press) { queue.Add(new Event { key = key, press = press }); }
 		internal static void QueueMouse(Vector3? pos, bool? press) { queue.Add(new Event { key = KeyCode.Mouse0, press = press, pos = pos }); }

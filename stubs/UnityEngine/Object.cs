@@ -1,17 +1,11 @@
 // Stand-in for the Unity engine (4.6): Object (identity, Instantiate, Destroy), the serializer that clones, and field attributes.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
 
 	public class Object {
 		string m_Name = "";
@@ -22,40 +16,24 @@ namespace UnityEngine {
 			set { Component c = this as Component; if (c != null) c.gameObject.name = value; else m_Name = value; }
 		}
 
-		public int GetInstanceID() { return RuntimeHelpers.GetHashCode(this); }
-
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 		public static bool operator ==(Object a, Object b) {
 			if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public override bool Equals(object o) { return ReferenceEquals(this, o); }
 		public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static Object Instantiate(Object original) { return Cloner.Instantiate(original); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, position, rotation); }
-		public static void Destroy(Object obj) { Runtime.Destroy(obj, 0); }
-		public static void Destroy(Object obj, float t) { Runtime.Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { Runtime.DestroyNow(obj, true); }
-		public static void DontDestroyOnLoad(Object target) {
-			Component c = target as Component;
-			GameObject go = c != null ? c.gameObject : target as GameObject;
-			if (go != null) go.transform.root.gameObject.keep = true;
-		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
-		public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
-		public static Object[] FindObjectsOfType(Type type) {
-			List<Object> r = new List<Object>();
-			foreach (GameObject go in Runtime.objects.ToArray())
-				if (!go.destroyed && go.activeInHierarchy) {
-					if (type.IsInstanceOfType(go)) r.Add(go);
-					foreach (Component c in go.comps) if (!c.destroyed && type.IsInstanceOfType(c)) r.Add(c);
-				}
-			return r.ToArray();
+		public static void Destroy(Object obj) { Runtime.Destroy(obj); }
+		public static void DestroyImmediate(Object obj) { Runtime.DestroyNow(obj); }
+		public static T FindObjectOfType<T>() where T : Object {
+			foreach (GameObject go in Runtime.objects)
+				if (!go.destroyed && go.activeInHierarchy)
+					foreach (Component c in go.comps) if (!c.destroyed && c is T) return (T)(Object)c;
+			return null;
 		}
 	}
 
@@ -80,17 +58,14 @@ namespace UnityEngine {
 		static bool CustomClass(Type t) {
 			return t.IsClass && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly;
 		}
-		static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
 		static bool Serializable(Type t) {
-			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && !IsList(t.GetElementType()) && Plain(t.GetElementType());
-			if (IsList(t)) { Type e = t.GetGenericArguments()[0]; return !e.IsArray && !IsList(e) && Plain(e); }
+			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && Plain(t.GetElementType());
 			return Plain(t);
 		}
 
-		// A fresh value for a null field: Unity's serializer never leaves arrays, lists, strings or serializable classes null.
+		// A fresh value for a null field: Unity's serializer never leaves arrays, strings or serializable classes null.
 		static object Empty(Type t, int depth) {
 			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
-			if (IsList(t)) return Activator.CreateInstance(t);
 			if (t == typeof(string)) return "";
 			if (CustomClass(t) && depth < 7) { object o = New(t); Fill(o, depth + 1); return o; }
 			return null;
@@ -116,12 +91,6 @@ namespace UnityEngine {
 				for (int i = 0; i < src.Length; i++) dst.SetValue(Copy(src.GetValue(i), t.GetElementType(), map, depth), i);
 				return dst;
 			}
-			if (IsList(t)) {
-				IList src = (IList)v, dst = (IList)Activator.CreateInstance(t);
-				Type e = t.GetGenericArguments()[0];
-				foreach (object x in src) dst.Add(Copy(x, e, map, depth));
-				return dst;
-			}
 			if (CustomClass(t)) {
 				if (depth >= 7) return null;
 				object o = New(t);
@@ -136,13 +105,7 @@ namespace UnityEngine {
 		}
 
 		internal static Object Instantiate(Object original) {
-			Component oc = original as Component;
-			GameObject src = oc != null ? oc.gameObject : original as GameObject;
-			if (src == null) {
-				Object o = (Object)MemberwiseCopy(original);
-				o.name = original.name + "(Clone)";
-				return o;
-			}
+			GameObject src = (GameObject)original;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			List<Component> pairs = new List<Component>();
 			Runtime.defer++;
@@ -153,26 +116,7 @@ namespace UnityEngine {
 				foreach (Component c in pairs) CopyFields(c, map[c], map, 0);
 			} finally { Runtime.defer--; }
 			Runtime.Refresh(clone);
-			return oc != null ? map[oc] : clone;
-		}
-
-		internal static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			Runtime.defer++;
-			Object o;
-			try {
-				o = Instantiate(original);
-				Component c = o as Component;
-				Transform t = c != null ? c.transform : o is GameObject ? ((GameObject)o).transform : null;
-				if (t != null) { t.position = position; t.rotation = rotation; }
-			} finally { Runtime.defer--; }
-			Component oc = o as Component;
-			GameObject go = oc != null ? oc.gameObject : o as GameObject;
-			if (go != null) Runtime.Refresh(go);
-			return o;
-		}
-
-		static object MemberwiseCopy(object o) {
-			return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, null);
+			return clone;
 		}
 
 		static GameObject Build(GameObject src, Transform parent, Dictionary<Object, Object> map, List<Component> pairs) {

@@ -11,16 +11,12 @@ namespace UnityEngine {
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public class AsyncOperation : YieldInstruction {
-		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1 : 0; } }
-		public bool allowSceneActivation = true;
+		internal bool isDone;
 	}
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
-		internal string name, invoke;
-		internal IEnumerator first;
+		internal string name;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal double until;
@@ -29,16 +25,12 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		internal static double timeD, realD;
+		internal static double timeD;
 		static float m_TimeScale = 1;
 		public static float time { get { return (float)timeD; } }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
-		public static float realtimeSinceStartup { get { return (float)realD; } }
-		public static float fixedDeltaTime { get { return Host.FrameTime; } set { } }
-		public static int frameCount { get { return Runtime.frame; } }
 		public static float timeScale { get { return m_TimeScale; } set { m_TimeScale = value; } }
-		internal static void Reset() { timeD = realD = 0; deltaTime = unscaledDeltaTime = 0; m_TimeScale = 1; }
+		internal static void Reset() { timeD = 0; deltaTime = 0; m_TimeScale = 1; }
 	}
 
 	internal static class Runtime {
@@ -46,10 +38,9 @@ namespace UnityEngine {
 		internal static readonly List<Component> comps = new List<Component>();
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
 		internal static readonly Dictionary<int, KeyValuePair<string, Action>> scenes = new Dictionary<int, KeyValuePair<string, Action>>();
-		static readonly List<KeyValuePair<Object, double>> pending = new List<KeyValuePair<Object, double>>();
+		static readonly List<Object> pending = new List<Object>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-		internal static int defer, frame, loadedLevel = -1;
-		internal static string loadedLevelName = "";
+		internal static int defer, frame;
 		static int loadRequest = -1;
 		static AsyncOperation loadOp;
 
@@ -79,7 +70,7 @@ namespace UnityEngine {
 				if (c is MonoBehaviour && !c.destroyed) Call((MonoBehaviour)c, name, arg);
 		}
 
-		// Life cycle: Awake when first active in the hierarchy, OnEnable/OnDisable as the behaviour goes live or not.
+		// Life cycle: Awake when first active in the hierarchy; a behaviour is live (updated) while awake, enabled and active.
 		internal static void Refresh(GameObject go) {
 			if (defer > 0 || go.destroyed) return;
 			bool now = go.activeInHierarchy;
@@ -98,10 +89,7 @@ namespace UnityEngine {
 			foreach (Transform ch in go.transform.children.ToArray()) Refresh(ch.gameObject);
 		}
 		internal static void UpdateLive(MonoBehaviour mb) {
-			bool want = !mb.destroyed && mb.awoken && mb.enabled && mb.go.wasActive;
-			if (want == mb.live) return;
-			mb.live = want;
-			Call(mb, want ? "OnEnable" : "OnDisable");
+			mb.live = !mb.destroyed && mb.awoken && mb.enabled && mb.go.wasActive;
 		}
 		internal static void Added(Component c) {
 			MonoBehaviour mb = c as MonoBehaviour;
@@ -112,21 +100,17 @@ namespace UnityEngine {
 		}
 
 		// Coroutines: the first step runs at once; a routine dies with its object's activity.
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator e, string name, string invoke) {
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator e, string name) {
 			if (!mb.go.activeInHierarchy) {
 				Host.Print("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Coroutine r = new Coroutine { owner = mb, name = name, invoke = invoke, first = e };
+			Coroutine r = new Coroutine { owner = mb, name = name };
 			r.stack.Push(e);
 			mb.routines.Add(r);
 			routines.Add(r);
 			Advance(r);
 			return r;
-		}
-		internal static IEnumerator Later(MonoBehaviour mb, string method, float time) {
-			yield return new WaitForSeconds(time);
-			Call(mb, method);
 		}
 		internal static void Stop(MonoBehaviour mb, Predicate<Coroutine> which) {
 			foreach (Coroutine r in mb.routines.ToArray()) if (which(r)) Kill(r);
@@ -152,47 +136,35 @@ namespace UnityEngine {
 			if (r.yieldFrame >= frame) return false;
 			if (r.wait is WaitForSeconds) return Time.timeD + 1e-6 >= r.until;
 			if (r.wait is AsyncOperation) return ((AsyncOperation)r.wait).isDone;
-			if (r.wait is Coroutine) return ((Coroutine)r.wait).done;
 			return true;
 		}
 
-		// Destroy: at the end of the frame (or after t seconds); DestroyNow sends OnDisable and OnDestroy first.
-		internal static void Destroy(Object o, float t) {
+		// Destroy: at the end of the frame; DestroyNow sends OnDestroy first.
+		internal static void Destroy(Object o) {
 			if (o == null) return;
-			pending.Add(new KeyValuePair<Object, double>(o, Time.timeD + t));
+			pending.Add(o);
 		}
-		internal static void DestroyNow(Object o, bool messages) {
+		internal static void DestroyNow(Object o) {
 			if ((object)o == null || o.destroyed) return;
 			GameObject g = o as GameObject;
-			Component c = o as Component;
 			if (g != null) {
 				List<GameObject> all = new List<GameObject>();
 				Subtree(g, all);
-				if (messages) {
-					foreach (GameObject x in all) foreach (Component k in x.comps.ToArray()) if (k is MonoBehaviour) Disable((MonoBehaviour)k);
-					foreach (GameObject x in all) foreach (Component k in x.comps.ToArray()) if (k is MonoBehaviour && ((MonoBehaviour)k).awoken) Call((MonoBehaviour)k, "OnDestroy");
-				}
+				foreach (GameObject x in all) foreach (Component k in x.comps.ToArray()) if (k is MonoBehaviour && ((MonoBehaviour)k).awoken) Call((MonoBehaviour)k, "OnDestroy");
 				foreach (GameObject x in all) {
 					foreach (Component k in x.comps) { if (k is MonoBehaviour) Stop((MonoBehaviour)k, r => true); k.destroyed = true; }
 					x.destroyed = true;
 				}
 				g.transform.Attach(null);
-			} else if (c != null) {
+			} else {
+				Component c = (Component)o;
 				if (c is Transform) return;
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null && messages) {
-					Disable(mb);
-					if (mb.awoken) Call(mb, "OnDestroy");
-				}
+				if (mb != null && mb.awoken) Call(mb, "OnDestroy");
 				if (mb != null) Stop(mb, r => true);
 				c.destroyed = true;
 				c.go.comps.Remove(c);
-			} else o.destroyed = true;
-		}
-		static void Disable(MonoBehaviour mb) {
-			if (!mb.live) return;
-			mb.live = false;
-			Call(mb, "OnDisable");
+			}
 		}
 		static void Subtree(GameObject g, List<GameObject> all) {
 			all.Add(g);
@@ -214,10 +186,8 @@ namespace UnityEngine {
 		}
 		internal static void LoadNow(int index) {
 			foreach (GameObject go in objects.ToArray())
-				if (!go.destroyed && go.transform.parent == null && !go.keep) DestroyNow(go, true);
+				if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
 			Compact();
-			loadedLevel = index;
-			loadedLevelName = scenes[index].Key;
 			defer++;
 			try { scenes[index].Value(); } finally { defer--; }
 			foreach (GameObject go in objects.ToArray())
@@ -232,31 +202,26 @@ namespace UnityEngine {
 
 		internal static void Step() {
 			frame++;
-			Time.unscaledDeltaTime = Host.FrameTime;
 			Time.deltaTime = Host.FrameTime * Time.timeScale;
 			Time.timeD += Time.deltaTime;
-			Time.realD += Host.FrameTime;
 			Input.BeginFrame();
 			for (int i = 0; i < comps.Count; i++) {
 				MonoBehaviour mb = comps[i] as MonoBehaviour;
 				if (mb != null && mb.live && !mb.destroyed && !mb.started) {
 					mb.started = true;
 					IEnumerator e = Call(mb, "Start") as IEnumerator;
-					if (e != null) StartCoroutine(mb, e, "Start", null);
+					if (e != null) StartCoroutine(mb, e, "Start");
 				}
 			}
-			Each("FixedUpdate");
 			Each("Update");
 			for (int i = 0; i < routines.Count; i++) {
 				Coroutine r = routines[i];
 				if (!r.done && Ready(r)) Advance(r);
 			}
-			Each("LateUpdate");
 			Contacts.Step();
-			double now = Time.timeD + 1e-6;
-			List<KeyValuePair<Object, double>> due = pending.FindAll(p => p.Value <= now);
-			pending.RemoveAll(p => p.Value <= now);
-			foreach (KeyValuePair<Object, double> p in due) DestroyNow(p.Key, true);
+			Object[] due = pending.ToArray();
+			pending.Clear();
+			foreach (Object o in due) DestroyNow(o);
 			if (loadRequest >= 0) {
 				int index = loadRequest;
 				AsyncOperation op = loadOp;
@@ -278,8 +243,7 @@ namespace UnityEngine {
 			foreach (Coroutine r in routines) r.done = true;
 			objects.Clear(); comps.Clear(); routines.Clear(); scenes.Clear(); pending.Clear();
 			defer = frame = 0;
-			loadedLevel = loadRequest = -1;
-			loadedLevelName = "";
+			loadRequest = -1;
 			loadOp = null;
 		}
 	}

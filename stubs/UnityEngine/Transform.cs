@@ -11,9 +11,7 @@ namespace UnityEngine {
 		internal readonly List<Transform> children = new List<Transform>();
 
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position {
 			get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
@@ -23,42 +21,35 @@ namespace UnityEngine {
 			get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
 			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
+		internal Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
-		public Vector3 TransformPoint(Vector3 p) {
+		Vector3 TransformPoint(Vector3 p) {
 			Vector3 v = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
 			return m_Parent == null ? v : m_Parent.TransformPoint(v);
 		}
-		public Vector3 InverseTransformPoint(Vector3 p) {
+		Vector3 InverseTransformPoint(Vector3 p) {
 			if (m_Parent != null) p = m_Parent.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
 			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
 		}
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
-		public void Rotate(Vector3 eulerAngles) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles); }
+		public void Rotate(Vector3 eulerAngles) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z); }
 		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
-		public void Translate(Vector3 translation) { position += rotation * translation; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
 		// Setting the parent keeps the world position, rotation and scale, as Unity does.
 		public Transform parent {
 			get { return m_Parent; }
-			set { SetParent(value, true); }
-		}
-		public void SetParent(Transform p) { SetParent(p, true); }
-		public void SetParent(Transform p, bool worldPositionStays) {
-			Vector3 pos = position, scale = lossyScale;
-			Quaternion rot = rotation;
-			Attach(p);
-			if (worldPositionStays) {
+			set {
+				Vector3 pos = position, scale = lossyScale;
+				Quaternion rot = rotation;
+				Attach(value);
 				position = pos;
 				rotation = rot;
-				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+				Vector3 ps = value == null ? Vector3.one : value.lossyScale;
 				m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+				Runtime.Refresh(gameObject);
 			}
-			Runtime.Refresh(gameObject);
 		}
 		internal void Attach(Transform p) {
 			if (m_Parent != null) m_Parent.children.Remove(this);
@@ -66,19 +57,6 @@ namespace UnityEngine {
 			if (p != null) p.children.Add(this);
 		}
 
-		public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-		public Transform Find(string name) {
-			Transform t = this;
-			foreach (string part in name.Split('/')) {
-				Transform next = null;
-				foreach (Transform c in t.children) if (c.name == part) { next = c; break; }
-				if ((t = next) == null) return null;
-			}
-			return t;
-		}
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 }

@@ -2,6 +2,5 @@
 namespace UnityEngine.UI {
 	public class Image : MonoBehaviour {
 		public float fillAmount = 1;
-		public Color color = Color.white;
 	}
 }
