@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// What the scene files would hold: scene 0 (camera and splash) and scene 1 (the game), built in
@@ -288,7 +287,7 @@ public static class Scenes
             circle.chopperIndex = i;
             circle.chopperObj = Obj("Model", circleObj.transform, 0, 0.3f);
             circle.circleActive = Button("Owned" + i, circleObj.transform, circle, "selectChopper", manager.chopperPrefabs[i].GetComponent<Chopper>().chopperName).gameObject;
-            circle.buyButton = BuyButton("Buy" + i, circleObj.transform, circle, "OnClick");
+            circle.buyButton = BuyButton("Buy" + i, circleObj.transform, null, "OnClick");
             circle.buyButton.chopperCircle = circle;
             circle.buyButton.cost = manager.chopperPrefabs[i].GetComponent<Chopper>().price;
             circle.buyButton.unlockedByRMB = Array.IndexOf(RMB_CHOPPERS, i) >= 0;
@@ -302,10 +301,8 @@ public static class Scenes
     {
         UIButton button = Button(name, parent, target, method);
         ChopperBuyButton buy = button.gameObject.AddComponent<ChopperBuyButton>();
-        if (target is ChopperBuyButton || method == "OnClick")
-        {
-            button.scriptWithMethodToInvoke = buy;
-        }
+        // With no other target, the button calls its own price tag.
+        button.scriptWithMethodToInvoke = target ?? buy;
         buy.priceText = Label("Price", button.transform, "");
         buy.coinObj = Label("Coins", button.transform, "COINS").gameObject;
         buy.rmbObj = Label("Store", button.transform, "STORE").gameObject;
@@ -480,7 +477,7 @@ public static class Scenes
         obj.AddComponent<AudioSource>();
         obj.AddComponent<Rigidbody2D>();
         chopper.chopperName = "CHOPPER " + n;
-        chopper.price = Array.IndexOf(RMB_CHOPPERS, n) >= 0 ? 0 : 100 * n;
+        chopper.price = Array.IndexOf(RMB_CHOPPERS, n) >= 0 ? 3000 : 100 * n;
         chopper.lives = n % 3 == 2 ? 2 : 1;
         chopper.initialSpeed = 1f + 0.02f * n;
         chopper.speedChangeDelta = 1f + 0.03f * n;

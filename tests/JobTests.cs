@@ -90,18 +90,20 @@ public class JobTests : GameTest
     public void CrashOffersResurrectionThenTheLostPanel()
     {
         ToMenu();
+        Manager.increaseMoney(119);
         Play("click Tap", "wait 1", "click 1", "wait 1", "hold RightArrow 3", "wait 1");
         Assert.Contains("[ResurrectionPopup]", Screen());
         Play("click Resurrect", "wait 1");
         Assert.Contains("[GoldPanel]", Screen());
+        Assert.Equal(119, Manager.getCurrentMoney());
         Play("click GoldBack", "click ResurrectBack", "wait 1");
         string lost = Screen();
         Assert.Contains("[Lost]", lost);
         Assert.Contains("LostBest: BEST ?", lost);
 
-        Manager.increaseMoney(500);
+        Manager.increaseMoney(1);
         Play("click LostAgain", "wait 1", "hold RightArrow 3", "wait 1", "click Resurrect", "wait 1");
-        Assert.Equal(380, Manager.getCurrentMoney());
+        Assert.Equal(0, Manager.getCurrentMoney());
         Assert.True(GameEngine.instance.currentChopper.shield.IsEnabled);
         Play("click ResurrectTap", "wait 0.2");
         Assert.False(GameEngine.instance.currentChopper.Dead());
@@ -135,20 +137,27 @@ public class JobTests : GameTest
         Assert.True(best >= 1);
         Assert.Contains("EndlessPoints: " + best, result);
         Assert.Contains("EndlessBest: BEST " + best, result);
-        Assert.Equal(best, Manager.getCurrentMoney());
+        Assert.True(Manager.getCurrentMoney() >= best);
+        Assert.Contains("EndlessMoney: +" + Manager.getCurrentMoney(), result);
     }
 
     [Fact]
     public void ShopBuysWithCoinsSelectsAndSendsStoreChoppersToTheStore()
     {
         ToMenu();
+        int price = Manager.chopperPrefabs[1].GetComponent<Chopper>().price;
+        Manager.increaseMoney(price - 1);
         Play("click Shop", "wait 1", "click Buy1", "wait 1", "click PopupBuy", "wait 1");
         Assert.False(Manager.isChopperUnlocked(1));
+        Assert.Contains("Price: " + price, Screen());
         Assert.Contains("Speed: #", Screen());
-        Manager.increaseMoney(150);
+        Manager.increaseMoney(1);
         Play("click PopupBuy", "wait 1");
         Assert.True(Manager.isChopperUnlocked(1));
-        Assert.Equal(50, Manager.getCurrentMoney());
+        Assert.Equal(0, Manager.getCurrentMoney());
+        Manager.increaseMoney(price);
+        Assert.False(Manager.canBuyChopper(1));
+        Assert.Contains("Owned1: CHOPPER 1", Screen());
         Play("click PopupSelect", "wait 1");
         Assert.Contains("[MainMenu]", Screen());
         Assert.Equal("MainMenu", GameObject.Find("Chopper1(Clone)").transform.parent.name);

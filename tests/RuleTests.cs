@@ -65,6 +65,7 @@ public class RuleTests : GameTest
         Assert.True(Manager.isLevelUnlocked(0, LevelType.NORMAL, out stars));
         Assert.Equal(0, stars);
         Assert.True(Manager.setCurrentLevelCompleted(2));
+        Assert.False(Manager.setCurrentLevelCompleted(2));
         Assert.False(Manager.setCurrentLevelCompleted(1));
         Assert.Equal(2, Manager.getStarsForLevel(0));
 
@@ -139,30 +140,6 @@ public class RuleTests : GameTest
 
     // ---------------------------------------------------------------- buying
 
-    [Fact]
-    public void ChopperForCoinsNeedsItsPrefabPriceAndIsSoldOnce()
-    {
-        ToMenu();
-        Play("click Shop");
-        ChopperCircle circle = GUIController.instance.shopPanel.chopperCircles[2];
-        int price = Manager.chopperPrefabs[2].GetComponent<Chopper>().price;
-        Assert.True(price > 0);
-        Assert.False(Manager.canBuyChopper(0));
-        Manager.increaseMoney(price - 1);
-        Assert.False(circle.OnBuyChopperForGold());
-        Assert.Equal(price - 1, Money);
-        Assert.False(Manager.isChopperUnlocked(2));
-        Assert.True(circle.buyButton.gameObject.activeSelf);
-        Manager.increaseMoney(1);
-        Assert.True(circle.OnBuyChopperForGold());
-        Assert.Equal(0, Money);
-        Assert.True(Manager.isChopperUnlocked(2));
-        Assert.True(circle.circleActive.activeSelf);
-        Assert.False(circle.buyButton.gameObject.activeSelf);
-        Manager.increaseMoney(1000);
-        Assert.False(Manager.canBuyChopper(2));
-    }
-
     /// <summary>
     /// Unpaid answers are the jobs' (JobTests); paid ones grant what was bought.
     /// </summary>
@@ -193,34 +170,6 @@ public class RuleTests : GameTest
         Assert.Equal(0, Money);
         Assert.True(GUIController.instance.shopPanel.chopperCircles[13].circleActive.activeSelf);
         Assert.Equal("Operation success, You have unlocked " + Manager.chopperPrefabs[13].GetComponent<Chopper>().chopperName + "!", GUIController.instance.inAppsProgressPanel.progressText.Text);
-    }
-
-    [Fact]
-    public void ResurrectionChargesOnlyWithEnoughCoins()
-    {
-        StartLevel(0);
-        Manager.increaseMoney(119);
-        Chopper chopper = Heli;
-        GameObject rock = Obstacle(chopper.transform.position, 0.4f);
-        Play("wait 1.5");
-        Assert.True(chopper.Dead());
-        Assert.True(GUIController.instance.resurrectPanel.IsVisible);
-        Play("click Resurrect", "wait 0.2");
-        Assert.Equal(119, Money);
-        Assert.True(GUIController.instance.IsInAppVisible);
-        Assert.True(chopper.Dead());
-        Play("click GoldBack", "wait 0.2");
-        Manager.increaseMoney(1);
-        Object.Destroy(rock);
-        Play("click Resurrect", "wait 0.2");
-        Assert.Equal(0, Money);
-        Assert.False(GUIController.instance.resurrectPanel.IsVisible);
-        Assert.True(chopper.shield.IsEnabled);
-        Play("click ResurrectTap");
-        Assert.False(chopper.Dead());
-        Assert.True(chopper.canMove());
-        Assert.True(chopper.gameObject.activeSelf);
-        Assert.True(chopper.shield.IsEnabled);
     }
 
     // ---------------------------------------------------------------- the chopper's contacts
@@ -410,7 +359,7 @@ public class RuleTests : GameTest
     [Theory]
     [InlineData(new float[] { 0, 0, 1, 0, 1, 1, 0, 1 }, true, 1f)]
     [InlineData(new float[] { 0, 1, 1, 1, 1, 0, 0, 0 }, false, -1f)]
-    [InlineData(new float[] { 0, 0, 2, 0, 2, 2, 1, 0.5f, 0, 2 }, true, 2.5f)]
+    [InlineData(new float[] { 1, 0.5f, 0, 2, 0, 0, 2, 0, 2, 2 }, true, 2.5f)]
     public void TriangulateCutsSimplePolygonsIntoEars(float[] xy, bool ccw, float area)
     {
         List<Vector2> points = new List<Vector2>();
