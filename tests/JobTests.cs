@@ -8,12 +8,6 @@ public class JobTests : GameTest
 {
     const string WIN_LEVEL_1 = "hold RightArrow 1.5";
 
-    void winLevel1()
-    {
-        ToMenu();
-        Play("click Tap", "wait 1", "click 1", "wait 1", WIN_LEVEL_1, "wait 3");
-    }
-
     [Fact]
     public void SplashFitsTheCameraThenLoadsTheGame()
     {
