@@ -119,6 +119,8 @@ public class GUIController : MonoBehaviour {
     /// </summary>
     public void showMainMenu() {
         showPanel(mainMenuPanel);
+        if (resurrectPanel.IsVisible) resurrectPanel.Hide();
+        showTotalMoney(GameManager.instance.getCurrentMoney(), false);
         GameManager.instance.EnableInput();
     }
 

@@ -102,6 +102,8 @@ public class JobTests : GameTest
         Play("click ResurrectTap", "wait 0.2");
         Assert.False(GameEngine.instance.currentChopper.Dead());
         Assert.Contains("Time:", Screen());
+        Play("wait 4", "press Escape", "wait 1");
+        Assert.DoesNotContain("[ResurrectionPopup]", Screen());
     }
 
     [Fact]
@@ -215,6 +217,8 @@ public class JobTests : GameTest
         Assert.Equal(200, Manager.getCurrentMoney());
         Assert.Equal(1, Manager.GiftTaken);
         Assert.Contains("GiftProgress: 0/18", Screen());
+        Play("click MapBack", "wait 1");
+        Assert.Contains("Money: 200", Screen());
     }
 
     [Fact]
