@@ -691,7 +691,7 @@ public class Chopper : MonoBehaviour
         playClip(dieClip[index]);
 
         GameObject g = Instantiate(explosionPrefab[index]) as GameObject;
-        g.transform.position = transform.position + explosionDelta[index];
+        g.transform.position = pos + explosionDelta[index];
 
         if (index == 0)
         {

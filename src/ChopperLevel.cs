@@ -297,9 +297,8 @@ public class ChopperLevel : MonoBehaviour, MountainContainer {
 	protected virtual void handleDestPointsAchieved() {
 		shouldLand = true;
 		if (destLanding == null) {	
-			// With no destination set, one pad is picked at random; Random.value below 1 keeps the
-			// index under landings.Length.
-			destLanding = landings[(int)(Random.value * landings.Length)];
+			// With no destination set, one pad is picked at random.
+			destLanding = landings[Random.Range(0, landings.Length)];
 		}
 		gameEngine.allVictimsCollected();
 		gameEngine.showHiglightForTime(destLanding.transform.position + destLanding.getHiglightDiff(), destLanding.transform, initialHiglightTime);

@@ -24,7 +24,7 @@ public class DecorationsGenerator : MonoBehaviour {
 	public void handleGenerator() {
 		Camera cam = Camera.main;
 		while (nextY < cam.transform.position.y + 2f * cam.orthographicSize) {
-			GameObject decoration = PoolManager.Spawn(prefabs[(int)(Random.value * prefabs.Length)]);
+			GameObject decoration = PoolManager.Spawn(prefabs[Random.Range(0, prefabs.Length)]);
 			decoration.transform.position = new Vector3(transform.position.x + (Random.value - 0.5f) * width, nextY, transform.position.z);
 			decorations.Add(decoration);
 			nextY += distance;

@@ -44,7 +44,7 @@ public class DynamicMountain : MonoBehaviour {
 			spots.Add(victimSpawnPoint);
 		}
 		for (int i = 0; i < maxVictims && spots.Count > 0; i++) {
-			int index = random ? (int)(Random.value * spots.Count) : 0;
+			int index = random ? Random.Range(0, spots.Count) : 0;
 			Victim victim = PoolManager.Spawn(victimPrefab.gameObject).GetComponent<Victim>();
 			victim.transform.parent = transform;
 			victim.transform.position = spots[index].position;

@@ -279,7 +279,7 @@ public class EndlessChopperLevel : ChopperLevel {
 			prepareObstaclesList();
 		}
 		
-		int index = (int)(Random.value * obstaclesLists[side].Count);
+		int index = Random.Range(0, obstaclesLists[side].Count);
 		DynamicMountain result = obstaclesLists[side][index];
 		obstaclesLists[side].RemoveAt(index);
 

@@ -775,7 +775,7 @@ public class GameEngine : MonoBehaviour
 
     protected bool isInGame()
     {
-        return currentState == GameState.PLAYING || currentState == GameState.WAITING_FOR_START;
+        return currentState == GameState.PLAYING || currentState == GameState.WAITING_FOR_START || currentState == GameState.COUNTING;
     }
 
     protected void handleEnvironment(bool waiting)

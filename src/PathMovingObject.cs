@@ -129,8 +129,7 @@ public class PathMovingObject : MonoBehaviour {
 			if(currentIndexModifier > 0)
 			{
 				// Reverses before stepping past either end, so with 4 points the targets run
-				// 1,2,3,2,1,0? No: the lower check reverses when the next index would be 0 or
-				// less, so index 0 is never targeted while bouncing back.
+				// 1,2,3,2,1,0,1...
 				if(currentDestPointIndex + currentIndexModifier >= pathCount)
 				{
 					currentIndexModifier = currentIndexModifier * -1;
@@ -143,16 +142,17 @@ public class PathMovingObject : MonoBehaviour {
 				}
 			}
 			else
-			if(currentDestPointIndex + currentIndexModifier <= 0)
+			if(currentDestPointIndex + currentIndexModifier < 0)
 			{
-				// Unlike the upper end, this mirror happens whether or not changeDirHorizontal is
-				// set.
 				currentIndexModifier = currentIndexModifier * -1;
 		
-				transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
+				if(changeDirHorizontal)
+				{
+					transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
+				}
 			}
 
-			currentDestPointIndex +=  currentIndexModifier;
+			currentDestPointIndex = Mathf.Clamp(currentDestPointIndex + currentIndexModifier, 0, pathCount - 1);
 		}
 	}
 
@@ -181,9 +181,16 @@ public class PathMovingObject : MonoBehaviour {
 		else
 		{
 			// A zero-length segment is skipped by picking the next target at once. If every point
-			// coincides, the recursion never ends.
-			changeDist();
-			setNewMove();
+			// lies here, the object stays.
+			for(int i = 0; i < (bezier? bezierPoints.Count: path.Length); i++)
+			{
+				if((bezier? bezierPoints[i]: path[i].position) != startPosition)
+				{
+					changeDist();
+					setNewMove();
+					break;
+				}
+			}
 		}
 	}
 	

@@ -110,6 +110,7 @@ public class ScrolledArea : MonoBehaviour {
 	{
 		panel = GetComponent<UIPanel>();
 		initialPos = scrolledObject.localPosition;
+		destPosition = initialPos;
 	}
 	
 	public virtual void show()

@@ -135,6 +135,31 @@ public class JobTests : GameTest
         Assert.Contains("EndlessBest: BEST " + best, result);
         Assert.True(Manager.getCurrentMoney() >= best);
         Assert.Contains("EndlessMoney: +" + Manager.getCurrentMoney(), result);
+
+        // A plane's path that bounces reaches both ends and turns only where told; on one point
+        // it stays.
+        Play("click EndlessMenu", "wait 1");
+        PathMovingObject bouncing = Path(0, 1, 2), single = Path(1);
+        Host.Run(3.5f);
+        Assert.Equal(0, bouncing.currentDestPointIndex);
+        Host.Run(1);
+        Assert.Equal(1, bouncing.currentDestPointIndex);
+        Assert.True(bouncing.transform.localScale.x > 0);
+        Assert.Equal(1, single.transform.position.x, 3);
+        Assert.DoesNotContain(Host.Printed, l => l.StartsWith("Exception"));
+    }
+
+    static PathMovingObject Path(params float[] xs)
+    {
+        PathMovingObject path = new GameObject("TestPlane").AddComponent<PathMovingObject>();
+        path.loop = false;
+        path.path = new Transform[xs.Length];
+        for (int i = 0; i < xs.Length; i++)
+        {
+            path.path[i] = new GameObject("TestPoint").transform;
+            path.path[i].position = new Vector3(xs[i], 0, 0);
+        }
+        return path;
     }
 
     [Fact]

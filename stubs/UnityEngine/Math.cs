@@ -101,6 +101,7 @@ namespace UnityEngine {
 	public static class Random {
 		static System.Random rng = new System.Random(0);
 		public static float value { get { return (float)rng.NextDouble(); } }
+		public static int Range(int min, int max) { return rng.Next(min, max); }
 		internal static void Reset() { rng = new System.Random(0); }
 	}
 }
