@@ -477,7 +477,7 @@ public class Chopper : MonoBehaviour
         currentSpeed = Mathf.Clamp(currentSpeed - (currentSpeed - initialSpeed) * 0.5f, initialSpeed, currentSpeed);
 
         Direction hitDir = Direction.NONE;
-        Vector3 dd = (Vector3)hitPoint;
+        Vector3 dd = hitPoint;
         dd -= transform.position;
         if (Mathf.Abs(dd.y) > Mathf.Abs(dd.x))
         {
@@ -827,7 +827,7 @@ public class Chopper : MonoBehaviour
         speedZeroed = false;
         grounded = false;
         // Smoke is shown only when the chopper is down to its last life.
-        switchSmoke(true && lives == 1);
+        switchSmoke(lives == 1);
 
         transform.parent = null;
         transform.localScale = new Vector3(1f, 1f, 1f);
@@ -873,7 +873,7 @@ public class Chopper : MonoBehaviour
         if (canMove())
         {
             grounded = false;
-            switchSmoke(true && lives == 1);
+            switchSmoke(lives == 1);
 
             setModelScale(dir);
 

@@ -334,7 +334,7 @@ public class ChopperLevel : MonoBehaviour, MountainContainer {
 
 	protected void checkCollectedActions() {
 		for (int i = 0; i < actions.Length; i++) {
-			actions[i].checkPerformAction((int)currentPointResult, this);
+			actions[i].checkPerformAction(currentPointResult, this);
 		}
 	}
 

@@ -257,7 +257,7 @@ public class EndlessChopperLevel : ChopperLevel {
 
 	protected DynamicMountain handleSpecialObstacleSpawnersWhenSpawning() {
 		for (int i = 0 ; i < specialsEmitters.Length; i++) {
-			if (specialsEmitters[i].shouldUseObstacleEmitter((int)currentPointResult, obstaclesGenerated, gameEngine.getTimePlay())) {
+			if (specialsEmitters[i].shouldUseObstacleEmitter(currentPointResult, obstaclesGenerated, gameEngine.getTimePlay())) {
 				if (specialsEmitters[i].useAsDynamicMountain()) {
 					DynamicMountain mountain = specialsEmitters[i].getDynamicMountainPrefab();
 					return mountain;

@@ -361,7 +361,7 @@ public class GameEngine : MonoBehaviour
 
     public float getTimePlay()
     {
-        return (float)timePlay;
+        return timePlay;
     }
 
     protected void showCounting(int val)
@@ -1190,10 +1190,10 @@ public class GameEngine : MonoBehaviour
     {
         if (!currentLevel.isEndless())
         {
-            gameManager.IncreasePlayerStat (StatType.DeadCountAtStage, (int)gameManager.currentLevelIndex);
-            if (gameManager.getLastCompletedInd () <= (int)gameManager.currentLevelIndex)
+            gameManager.IncreasePlayerStat (StatType.DeadCountAtStage, gameManager.currentLevelIndex);
+            if (gameManager.getLastCompletedInd () <= gameManager.currentLevelIndex)
             {
-                gameManager.IncreasePlayerStat (StatType.DeadCountToCompleteStage, (int)gameManager.currentLevelIndex);
+                gameManager.IncreasePlayerStat (StatType.DeadCountToCompleteStage, gameManager.currentLevelIndex);
             }
         }
 
@@ -1301,7 +1301,7 @@ public class GameEngine : MonoBehaviour
             {
                 yield break;
             }
-            bool nextAvailable = (gameManager.getStarsForLevel(gameManager.getCurrentLevelIndex()) == -1) ? false : true;
+            bool nextAvailable = gameManager.getStarsForLevel(gameManager.getCurrentLevelIndex()) != -1;
 
             currentLosts++;
             bool propose = currentLosts > lostsToVideo && gameManager.hasVideo();
@@ -1654,7 +1654,7 @@ public class GameEngine : MonoBehaviour
         {
             timePlay += Time.deltaTime;
         }
-        float ft = (float)timePlay;
+        float ft = timePlay;
         ft *= 100;
         int time = (int)(ft / 100);
         int minutes = time / 60;
@@ -1715,7 +1715,7 @@ public class GameEngine : MonoBehaviour
 		
 
 	protected string formatTime(float val){
-		float ft = (float)val;
+		float ft = val;
 		ft *= 100;
 		int time = (int)(ft / 100);
 		int minutes = time / 60;

@@ -78,7 +78,7 @@ public class LevelsToSelect : ScrolledArea {
     /// 9:16 up to about 1.33 at 3:4.
     /// </summary>
     protected void setScale() {
-        float aspect = (float)Screen.width / (float)Screen.height;
+        float aspect = (float)Screen.width / Screen.height;
         aspect = Mathf.Clamp(aspect, 0.5625f, 0.75f);
         float val = 1.7777778f * aspect;
         scrolledObject.localScale = new Vector3(val, val, 1);
