@@ -156,8 +156,8 @@ public class ChopperPanel : MonoBehaviour {
             if (chopperCircles[currentIndex].OnBuyChopperForGold()) {
                 ChangeBuyButtonForSelect();
                 GameObject gameEngine = GameObject.Find("GameEngine");
-                if (GameObject.Find("GameEngine") != null) {
-                    GameObject.Find("GameEngine").GetComponent<GameEngine>().UpdateGold();
+                if (gameEngine != null) {
+                    gameEngine.GetComponent<GameEngine>().UpdateGold();
                 }
             }
         } else {

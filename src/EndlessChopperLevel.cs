@@ -259,8 +259,7 @@ public class EndlessChopperLevel : ChopperLevel {
 		for (int i = 0 ; i < specialsEmitters.Length; i++) {
 			if (specialsEmitters[i].shouldUseObstacleEmitter(currentPointResult, obstaclesGenerated, gameEngine.getTimePlay())) {
 				if (specialsEmitters[i].useAsDynamicMountain()) {
-					DynamicMountain mountain = specialsEmitters[i].getDynamicMountainPrefab();
-					return mountain;
+					return specialsEmitters[i].getDynamicMountainPrefab();
 				} else {
 					specialsEmitters[i].startPreparation();
 					if (!currentSpecialEmitters.Contains(specialsEmitters[i])) {

@@ -1657,7 +1657,6 @@ public class GameEngine : MonoBehaviour
         float ft = timePlay;
         ft *= 100;
         int time = (int)(ft / 100);
-        int minutes = time / 60;
         int seconds = (int)(ft - time * 100);
         string suffix = (seconds < 10) ? "0" + seconds : string.Empty + seconds;
         guiController.setTimeLabel(string.Format("{0}", time), suffix);
@@ -1718,11 +1717,9 @@ public class GameEngine : MonoBehaviour
 		float ft = val;
 		ft *= 100;
 		int time = (int)(ft / 100);
-		int minutes = time / 60;
 		int seconds = time;
         int millis = (int)(ft - time * 100);
         string intervMils = (millis < 10) ? ":0" : ":";
-		string minutesSt = (minutes > 0) ? ( string.Empty + minutes + ":"  ) : string.Empty;
         return seconds + intervMils + millis;
 	}
 

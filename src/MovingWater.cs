@@ -10,12 +10,12 @@ public class MovingWater : CameraMoving
 	protected override void handleMove()
 	{
 		// Speed eases toward the target speed instead of jumping, so changes stay smooth.
-		this.currentMoveSpeed = Mathf.Lerp(this.currentMoveSpeed, this.currentDestSpeed, Time.deltaTime * this.speedChangeSpeed);
-		Vector3 movement = Vector3.up * Time.deltaTime * this.currentMoveSpeed;
-		if (base.transform.position.y + movement.y < this.trackedChopper.transform.position.y)
+		currentMoveSpeed = Mathf.Lerp(currentMoveSpeed, currentDestSpeed, Time.deltaTime * speedChangeSpeed);
+		Vector3 movement = Vector3.up * Time.deltaTime * currentMoveSpeed;
+		if (transform.position.y + movement.y < trackedChopper.position.y)
 		{
-			base.transform.position = Vector3.Lerp(base.transform.position, new Vector3(this.initialPos.x, this.trackedChopper.transform.position.y, this.initialPos.z), Time.deltaTime * this.followSpeed);
+			transform.position = Vector3.Lerp(transform.position, new Vector3(initialPos.x, trackedChopper.position.y, initialPos.z), Time.deltaTime * followSpeed);
 		}
-		base.transform.position += movement;
+		transform.position += movement;
 	}
 }

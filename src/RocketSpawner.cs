@@ -30,9 +30,7 @@ public class RocketSpawner : SpecialObstacleEmiter {
 	protected float getDifficultyFactor(int points)
 	{
 		// Grows linearly: 0 gives 1.0, 150 gives 2.5.
-		float difFactor = 1 + (points / 100f);
-
-		return difFactor;
+		return 1 + (points / 100f);
 	}
 
 	public override bool shouldUseObstacleEmitter(int points, int mountainsGenerated, float playTime)

@@ -53,8 +53,6 @@ public class SelectLevelButton : MonoBehaviour {
 	/// </summary>
 	public void animateStars(float time)
 	{
-		int currentStar = 0;
-		
 		float startTime = time; 
 		float diffTime = 0.2f;
 		

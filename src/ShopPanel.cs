@@ -16,8 +16,7 @@ public class ShopPanel : ScrolledArea {
 
 		}
 
-		ChopperCircle[] chps = chopperCircles;
-		foreach(ChopperCircle c in chps)
+		foreach(ChopperCircle c in chopperCircles)
 		{
 			c.OnShow();
 		}
