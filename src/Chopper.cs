@@ -98,8 +98,8 @@ public class Chopper : MonoBehaviour
     protected float sinkSpeed = 3f;
     protected float sinkRotateSpeed = 90f;
     protected float sinkingTime = 5f;
-    protected float sign;
-    protected float startCollectingTime;
+    protected float sinkSpin;
+    protected float sinkingElapsed;
 
     public ParticleSystem smokeEmitter;
 
@@ -123,18 +123,18 @@ public class Chopper : MonoBehaviour
     protected bool handleCollistionStay;
 
     /// <summary>
-    /// Runs each frame while sinking. It moves the body down at sinkSpeed and spins it by sign.
-    /// startCollectingTime here counts sinking time, so after sinkingTime seconds (5 s, about 15
+    /// Runs each frame while sinking. It moves the body down at sinkSpeed and spins it by sinkSpin.
+    /// sinkingElapsed counts the time sunk, so after sinkingTime seconds (5 s, about 15
     /// units down at speed 3) the motion stops.
     /// </summary>
     protected void handleSinking()
     {
         if (sinking)
         {
-            startCollectingTime += Time.deltaTime;
+            sinkingElapsed += Time.deltaTime;
             transform.position -= Vector3.up * Time.deltaTime * sinkSpeed;
-            transform.Rotate(0f, 0f, Time.deltaTime * sinkRotateSpeed * sign);
-            if (startCollectingTime >= sinkingTime)
+            transform.Rotate(0f, 0f, Time.deltaTime * sinkRotateSpeed * sinkSpin);
+            if (sinkingElapsed >= sinkingTime)
             {
                 sinking = false;
             }
@@ -420,8 +420,8 @@ public class Chopper : MonoBehaviour
         }
         hasBoost = false;
         currentSpeed = initialSpeed;
-        Vector3 dd = transform.position - new Vector3(hitPoint.x, hitPoint.y, transform.position.z);
-        transform.position = transform.position + dd * hitDistance;
+        Vector3 offset = transform.position - new Vector3(hitPoint.x, hitPoint.y, transform.position.z);
+        transform.position = transform.position + offset * hitDistance;
 
         hitted = true;
         respawnStartTime = Time.time;
@@ -477,18 +477,18 @@ public class Chopper : MonoBehaviour
         currentSpeed = Mathf.Clamp(currentSpeed - (currentSpeed - initialSpeed) * 0.5f, initialSpeed, currentSpeed);
 
         Direction hitDir = Direction.NONE;
-        Vector3 dd = hitPoint;
-        dd -= transform.position;
-        if (Mathf.Abs(dd.y) > Mathf.Abs(dd.x))
+        Vector3 offset = hitPoint;
+        offset -= transform.position;
+        if (Mathf.Abs(offset.y) > Mathf.Abs(offset.x))
         {
-            if (dd.y > 0)
+            if (offset.y > 0)
                 hitDir = Direction.UP;
             else
                 hitDir = Direction.DOWN;
         }
         else
         {
-            if (dd.x > 0)
+            if (offset.x > 0)
                 hitDir = Direction.RIGHT;
             else
                 hitDir = Direction.LEFT;
@@ -625,8 +625,8 @@ public class Chopper : MonoBehaviour
         currentSpeed = initialSpeed;
         respawning = true;
         respawnStartTime = Time.time;
-        Vector3 dd = transform.position - new Vector3(hitPoint.x, hitPoint.y, transform.position.z);
-        transform.position = transform.position + dd * respawnDistance;
+        Vector3 offset = transform.position - new Vector3(hitPoint.x, hitPoint.y, transform.position.z);
+        transform.position = transform.position + offset * respawnDistance;
         model.gameObject.SetActive(false);
         lastBlinkTime = Time.time;
 
@@ -702,8 +702,8 @@ public class Chopper : MonoBehaviour
         }
         else if (index == 1)
         {
-            sign = Random.value > 0.5f ? 0.5f + Random.value : -0.5f - Random.value;
-            startCollectingTime = 0f;
+            sinkSpin = Random.value > 0.5f ? 0.5f + Random.value : -0.5f - Random.value;
+            sinkingElapsed = 0f;
             sinking = true;
             Collider2D fc = model.GetComponentInChildren<Collider2D>();
             fc.enabled = false;
@@ -877,12 +877,12 @@ public class Chopper : MonoBehaviour
 
             setModelScale(dir);
 
-            float kkSpeed = currentSpeed;
+            float moveSpeed = currentSpeed;
             bool changedBoost = false;
             if (boost && canHaveBoost)
             {
                 hasBoost = true;
-                kkSpeed = boostModifier * kkSpeed;
+                moveSpeed = boostModifier * moveSpeed;
                 if (boost != prevBoost)
                 {
                     changedBoost = true;
@@ -898,19 +898,19 @@ public class Chopper : MonoBehaviour
             prevState = currentState;
             if (dir == Direction.LEFT)
             {
-                transform.position += flyLeftVector * kkSpeed * Time.deltaTime;
+                transform.position += flyLeftVector * moveSpeed * Time.deltaTime;
                 currentState = ChopperState.FLY_LEFT;
             }
             else
             {
-                transform.position += flyRightVector * kkSpeed * Time.deltaTime;
+                transform.position += flyRightVector * moveSpeed * Time.deltaTime;
                 currentState = ChopperState.FLY_RIGHT;
             }
             currentSpeed += Time.deltaTime * speedChangeDelta;
             applyPitch();
             if ((prevState != currentState)||(changedBoost))
             {
-                gameEngine.notifyChopperStateChanged(this, currentState, kkSpeed);
+                gameEngine.notifyChopperStateChanged(this, currentState, moveSpeed);
             }
         }
     }

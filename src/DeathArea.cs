@@ -14,8 +14,8 @@ public class DeathArea : MonoBehaviour {
 	void OnTriggerEnter2D(Collider2D collid) {
 		if (collid.gameObject.tag == "collectable") {
 			//a victim has collided this collider
-			Victim physiscObjectToRemove = collid.gameObject.GetComponent<Victim>();
-			physiscObjectToRemove.handleDied();
+			Victim victim = collid.gameObject.GetComponent<Victim>();
+			victim.handleDied();
 			gameEngine.handleLostVictim();
 		}
 	}

@@ -91,7 +91,7 @@ public class GameEngine : MonoBehaviour
 
     protected VideoState videoState;
     protected bool animateChopper;
-    protected float addDelayVal= 0.4f;
+    protected float adDelay= 0.4f;
     protected Vector3 moveVector = new Vector3(1, 1, 0);
     protected float moveSpeed = 3;
     public GameObject coinsPrefab;
@@ -1260,7 +1260,7 @@ public class GameEngine : MonoBehaviour
             currentChopper.DestroyChopper ();
         
         hideHglight();
-        showDeleyedAdd(addDelayVal);
+        showDelayedAd(adDelay);
         
         StartCoroutine (scheduledShowFinalPanel (0.3f + delay));
 
@@ -1470,12 +1470,12 @@ public class GameEngine : MonoBehaviour
         }
     }
 
-    protected void showDeleyedAdd(float time)
+    protected void showDelayedAd(float time)
     {
-        StartCoroutine (showScheduledAdd (time));
+        StartCoroutine (showScheduledAd (time));
     }
 
-    IEnumerator showScheduledAdd(float time)
+    IEnumerator showScheduledAd(float time)
     {
         yield return new WaitForSeconds (time);
         gameManager.showInterstitialIfNeeded ();

@@ -43,16 +43,16 @@ public class ResurrectionPanel : MonoBehaviour {
 		StartCoroutine(scheduledHide(backBtnPanel, 0.05f));
 	}
 
-	public string BuyGoods(int needMoney,string buydic){
-		if (buydic == "汽水") {
+	public string BuyGoods(int needMoney,string goods){
+		if (goods == "汽水") {
 			if (needMoney < 80){
-				Debug.Log("你给我买"+ buydic+"的钱不够");
-				return "你给我买"+ buydic.ToString() + "的钱不够";
+				Debug.Log("你给我买"+ goods+"的钱不够");
+				return "你给我买"+ goods + "的钱不够";
 			}
 			Debug.Log("我买到汽水了");
 			return "我买到汽水了";
 		}
-		return "店里没有"+buydic.ToString()  ;
+		return "店里没有"+goods  ;
 	}
 
 	/// <summary>

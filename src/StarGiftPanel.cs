@@ -27,16 +27,16 @@ public class StarGiftPanel : MonoBehaviour {
 		int giftsTaken = GameManager.instance.GiftTaken;
 		// Milestones come every 18 stars: with no gifts taken, the goal is 18; after two gifts, it
 		// is 54.
-		int randVal = 18 + giftsTaken*18;
+		int goal = 18 + giftsTaken*18;
 
-		titleText.Text = string.Format("NO. {0} STAR GIFT", randVal);
+		titleText.Text = string.Format("NO. {0} STAR GIFT", goal);
 		confirmTitleText.Text = titleText.Text;
-		starValueText.Text = randVal.ToString();
+		starValueText.Text = goal.ToString();
 		youHaveStarValueText.Text = GameManager.instance.GetAllStars().ToString();
 
 		// The claim button is usable only once the player's total stars reach the current
 		// milestone.
-		if(GameManager.instance.GetAllStars() >= randVal)
+		if(GameManager.instance.GetAllStars() >= goal)
 		{
 			giftButton.SetControlState(UIButton.CONTROL_STATE.NORMAL);
 		}
