@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/JOBS.md, played from the start with the start's typed commands.
+/// One test for each thing the game does, played from the start with the start's typed commands.
 /// </summary>
 public class JobTests : GameTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules, branches and error paths the jobs rest on, through the game's own classes.
+/// The rules, branches and error paths that play rests on, through the game's own classes.
 /// </summary>
 public class RuleTests : GameTest
 {
