@@ -67,7 +67,6 @@ public class LevelsToSelect : ScrolledArea {
         // Scale must be set before base.init, which may read the scrolled object's size.
         setScale();
         base.init();
-        destPosition = scrolledObject.localPosition;
         backgroundMask = 1 << listBackgroundLayer;
         currentPosition = sides[currentSideIndex].position;
         buttons = new List<SelectLevelButton>();
